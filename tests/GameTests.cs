@@ -177,7 +177,7 @@ public class GameTests
     }
 
     [Fact]
-    public void RowOverItsTargetDealsItAllAndScoresNothing()
+    public void EachRowDealsItsShortfallOrAllOfAnOverTargetAndScoresOnlyAtOrUnder()
     {
         for (int slot = 1; slot <= 3; slot++)
             Flip(slot, 10);
