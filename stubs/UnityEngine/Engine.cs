@@ -83,7 +83,7 @@ namespace UnityEngine
 
         internal static IEnumerable<GameObject> All() => scene.ToList().SelectMany(Tree);
 
-        static IEnumerable<GameObject> Tree(GameObject g) =>
+        internal static IEnumerable<GameObject> Tree(GameObject g) =>
             g.transform.children.SelectMany(c => Tree(c.gameObject)).Prepend(g);
 
         internal static void Message(GameObject g, string method)

@@ -18,7 +18,8 @@ namespace UnityEngine
             copy.transform.position = position;
             copy.transform.rotation = rotation;
             Engine.scene.Add(copy);
-            Engine.Message(copy, "OnEnable");
+            foreach (var g in Engine.Tree(copy).ToList())
+                Engine.Message(g, "OnEnable");
             return (T)copy.components[source.components.IndexOf(original)];
         }
 
