@@ -366,6 +366,8 @@ public class Game : MonoBehaviour
             foreach (Card c in cards)
             {
                 c.GetComponent<BoxCollider2D>().enabled = false;
+                c.transform.GetChild(0).GetComponent<BoxCollider2D>().enabled = false;
+                c.transform.GetChild(1).GetComponent<BoxCollider2D>().enabled = false;
             }
         }
         else
@@ -374,7 +376,10 @@ public class Game : MonoBehaviour
             GameObject.Find("InfoButton").GetComponent<Button>().enabled = true;
             foreach (Card c in cards)
             {
-                c.GetComponent<BoxCollider2D>().enabled = true;
+                // Only a face-down card at rest takes clicks itself; an arrow takes them while shown.
+                c.GetComponent<BoxCollider2D>().enabled = c.value == 0 && !c.dealing && !c.flipping;
+                c.transform.GetChild(0).GetComponent<BoxCollider2D>().enabled = c.transform.GetChild(0).GetComponent<SpriteRenderer>().enabled;
+                c.transform.GetChild(1).GetComponent<BoxCollider2D>().enabled = c.transform.GetChild(1).GetComponent<SpriteRenderer>().enabled;
             }
         }
     }
@@ -431,8 +436,11 @@ public class Game : MonoBehaviour
     private IEnumerator BumpBackDelay (Card a, Card b)
     {
         yield return new WaitForSeconds(0.1f);
-        a.ReturnToOriginalPosition();
-        b.ReturnToOriginalPosition();
+        // A battle within the delay has destroyed both cards.
+        if (a != null)
+            a.ReturnToOriginalPosition();
+        if (b != null)
+            b.ReturnToOriginalPosition();
     }
 
     public void ChangeSwaps (int change)
