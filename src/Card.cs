@@ -156,9 +156,9 @@ public class Card : MonoBehaviour
     {
         // Draws without replacement; the nine cards use all nine deck values, so the deck never
         // runs out in a day.
-        int value = Random.Range(0, game.deck.ToArray().Length);
-        AssignValue(game.deck[value], false);
-        game.deck.RemoveAt(value);
+        int index = Random.Range(0, game.deck.Count);
+        AssignValue(game.deck[index], false);
+        game.deck.RemoveAt(index);
         // Passing 0 as the previous value adds the whole new value to its row.
         game.UpdatePower(this, 0);
     }

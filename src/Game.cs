@@ -208,9 +208,9 @@ public class Game : MonoBehaviour
 
         for (int i = 0; i < target.Length; i ++)
         {
-            int value = Random.Range(0, shuffledTargets.ToArray().Length);
-            target[i] = shuffledTargets[value];
-            shuffledTargets.RemoveAt(value);
+            int index = Random.Range(0, shuffledTargets.Count);
+            target[i] = shuffledTargets[index];
+            shuffledTargets.RemoveAt(index);
         }
     }
 
