@@ -327,9 +327,9 @@ public class Game : MonoBehaviour
         return damage;
     }
 
-    void UpdateHP (int x)
+    void UpdateHP (int change)
     {
-        HP += x;
+        HP += change;
         // Only going below zero ends the game; exactly 0 HP keeps playing.
         if (HP < 0)
         {
@@ -340,8 +340,8 @@ public class Game : MonoBehaviour
             PlayerPrefs.SetInt("TotalFistsEver", PlayerPrefs.GetInt("TotalFistsEver", 0) + totalScore);
             PlayerPrefs.SetInt("MatchesPlayed", PlayerPrefs.GetInt("MatchesPlayed", 0) + 1);
             // The totals are written first so the averages include this match.
-            PlayerPrefs.SetInt("DaysAverage", Mathf.RoundToInt((float)PlayerPrefs.GetInt("TotalDaysEver", 0) / (float)PlayerPrefs.GetInt("MatchesPlayed", 1)));
-            PlayerPrefs.SetInt("FistsAverage", Mathf.RoundToInt((float)PlayerPrefs.GetInt("TotalFistsEver", 0) / (float)PlayerPrefs.GetInt("MatchesPlayed", 1)));
+            PlayerPrefs.SetInt("DaysAverage", Mathf.RoundToInt((float)PlayerPrefs.GetInt("TotalDaysEver", 0) / PlayerPrefs.GetInt("MatchesPlayed", 1)));
+            PlayerPrefs.SetInt("FistsAverage", Mathf.RoundToInt((float)PlayerPrefs.GetInt("TotalFistsEver", 0) / PlayerPrefs.GetInt("MatchesPlayed", 1)));
 
             //display game over screen
             GameObject.Find("GameOverPanel").GetComponent<Image>().enabled = true;
