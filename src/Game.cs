@@ -163,7 +163,7 @@ public class Game : MonoBehaviour
     {
         for (int i = 0; i < 9; i ++)
         {
-            positions.Add(GameObject.Find("CardSlots").transform.GetChild(i).transform.position);
+            positions.Add(GameObject.Find("CardSlots").transform.GetChild(i).position);
         }
     }
 
