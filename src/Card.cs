@@ -169,7 +169,7 @@ public class Card : MonoBehaviour
         {
             if (slot < 4)
             {
-                //can't be swapped down
+                //can't be swapped up
                 transform.GetChild(1).GetComponent<SpriteRenderer>().enabled = true;
                 transform.GetChild(1).GetComponent<BoxCollider2D>().enabled = true;
             }
@@ -183,7 +183,7 @@ public class Card : MonoBehaviour
             }
             else
             {
-                //can't be swapped up
+                //can't be swapped down
                 transform.GetChild(0).GetComponent<SpriteRenderer>().enabled = true;
                 transform.GetChild(0).GetComponent<BoxCollider2D>().enabled = true;
             }
