@@ -14,15 +14,15 @@ public class AnimatedThing : MonoBehaviour
 
     public void Bump ()
     {
-        var pos = GetComponent<RectTransform>();
-        pos.position += new Vector3(0, distance, 0);
+        var rectTransform = GetComponent<RectTransform>();
+        rectTransform.position += new Vector3(0, distance, 0);
         StartCoroutine("Delay");
     }
 
     void Debump ()
     {
-        var pos = GetComponent<RectTransform>();
-        pos.position += new Vector3(0, -distance, 0);
+        var rectTransform = GetComponent<RectTransform>();
+        rectTransform.position += new Vector3(0, -distance, 0);
     }
 
     private IEnumerator Delay ()
@@ -37,15 +37,15 @@ public class AnimatedThing : MonoBehaviour
     /// </summary>
     public void Pound ()
     {
-        var size = GetComponent<RectTransform>();
-        size.localScale += new Vector3(poundSize, poundSize,poundSize);
+        var rectTransform = GetComponent<RectTransform>();
+        rectTransform.localScale += new Vector3(poundSize, poundSize,poundSize);
         StartCoroutine("DelayPound");
     }
 
     void Depound()
     {
-        var size = GetComponent<RectTransform>();
-        size.localScale -= new Vector3(poundSize, poundSize, poundSize);
+        var rectTransform = GetComponent<RectTransform>();
+        rectTransform.localScale -= new Vector3(poundSize, poundSize, poundSize);
     }
 
     private IEnumerator DelayPound()
